@@ -105,7 +105,7 @@ namespace BRALATRA.ZALSATIA.CYVOLIO.Shared.ServiceAgent
                 {
                     throw;
                 }
-                Encoding enc = System.Text.Encoding.GetEncoding(1252);
+                Encoding enc = CodePagesEncodingProvider.Instance.GetEncoding(1252);
                 StreamReader loResponseStream = new StreamReader(resp.GetResponseStream(), enc);
                 
                 //Extract the status code
