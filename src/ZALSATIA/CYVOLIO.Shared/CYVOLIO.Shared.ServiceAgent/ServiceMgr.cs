@@ -106,13 +106,13 @@ namespace BRALATRA.ZALSATIA.CYVOLIO.Shared.ServiceAgent
                     throw;
                 }
                 Encoding enc = CodePagesEncodingProvider.Instance.GetEncoding(1252);
-                StreamReader loResponseStream = new StreamReader(resp.GetResponseStream(), enc);
+                StreamReader responseReader = new StreamReader(resp.GetResponseStream(), enc);
                 
                 //Extract the status code
                 response.ResponseCode = Convert.ToInt32(resp.StatusCode);
 
                 //Extract the response message
-                response.Output = loResponseStream.ReadToEnd();
+                response.Output = responseReader.ReadToEnd();
 
                 //Extract any credentials on the header
                 response.AuthKey = resp.Headers["AUTHKEY"];
